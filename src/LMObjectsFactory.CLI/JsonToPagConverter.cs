@@ -83,8 +83,8 @@ namespace LMObjectsFactory
 
         private static string getPathInsideFolder(string folderPath, string fileName)
         {
-            string folderFullPath = Path.GetFullPath(folderPath + "\\");
-            string fileFullPath = Path.GetFullPath(folderPath + "\\" + fileName);
+            string folderFullPath = Path.GetFullPath(folderPath + Path.DirectorySeparatorChar);
+            string fileFullPath = Path.GetFullPath(folderPath + Path.DirectorySeparatorChar + fileName);
             if (fileFullPath.Length <= folderFullPath.Length || !fileFullPath.StartsWith(folderFullPath, StringComparison.OrdinalIgnoreCase))
             {
                 throw new IOException("Page file name points outside the project folder: " + fileName);
@@ -389,7 +389,7 @@ namespace LMObjectsFactory
 				}
 				
                 beforeFileName = beforeFileName.Replace("/", "\\");
-				afterFileName = afterFileName.Substring(afterFileName.IndexOf("\r\n"));
+				afterFileName = afterFileName.Substring(afterFileName.IndexOf(Environment.NewLine));
                 obj.InnerPag = beforeFileName + afterFileName;
             }
 			else if (obj.Type == "LMPANEL.DLL")
@@ -444,7 +444,7 @@ namespace LMObjectsFactory
 
         private void exportPalette(List<PaletteColor> paletteColors, string projectDirPath)
         {
-            StreamWriter palFile = new StreamWriter(projectDirPath + "\\Palette.LMPAL", false);
+            StreamWriter palFile = new StreamWriter(projectDirPath + Path.DirectorySeparatorChar + "Palette.LMPAL", false);
             palFile.WriteLine("MASKCOLOR {");
             foreach (PaletteColor color in paletteColors)
             {
@@ -458,7 +458,7 @@ namespace LMObjectsFactory
         private void exportLWC(ref Projet projet)
         {
 			var currentExecDirPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            string lwcTemplatePath = currentExecDirPath + Path.DirectorySeparatorChar + "WcEmptyProject\\wcx_template.lwc";
+            string lwcTemplatePath = currentExecDirPath + Path.DirectorySeparatorChar + "WcEmptyProject" + Path.DirectorySeparatorChar + "wcx_template.lwc";
 			string lwcTemplate = File.ReadAllText(lwcTemplatePath);
             lwcTemplate = lwcTemplate.Replace("WCX_STR_DEFAULT_VERSION", projet.Version);
             lwcTemplate = lwcTemplate.Replace("WCX_STR_DEFAULT_PAG", projet.DefaultPageName);
