@@ -41,7 +41,7 @@ namespace LMObjectsFactory
             //get project json file
             try
             {
-                string projectDirPath = Path.GetDirectoryName(m_projectFilePath);
+                string projectDirPath = Path.GetDirectoryName(Path.GetFullPath(m_projectFilePath));
                 string jsonFilePath = projectDirPath + Path.DirectorySeparatorChar + File.ReadLines(m_projectFilePath).First();
                 if (File.Exists(jsonFilePath))
                 {
@@ -229,6 +229,10 @@ namespace LMObjectsFactory
                     case "BackgroundColor3": curColor = palettesColors[2]; break;
                     case "BackgroundColor4": curColor = palettesColors[3]; break;
                 }
+                if (curColor == null)
+                {
+                    return color;
+                }
                 switch (wordsInMatch[4])
                 {
                     case "R": color = curColor.R.ToString(); break;
@@ -323,21 +327,21 @@ namespace LMObjectsFactory
                                 obj.PropertyBag[iPropBag].Value = obj.PropertyBag[iPropBag].Value.Split('?')[0];
                             }
                         }
-                        splitedInnerPage[splitedInnerPage.Length - 1] += "\"" + obj.PropertyBag[iPropBag].Name + "\":\"" + obj.PropertyBag[iPropBag].Value.Replace("\\", "\\\\") + "\"";
+                        splitedInnerPage[splitedInnerPage.Length - 1] += "\"" + obj.PropertyBag[iPropBag].Name + "\":" + JsonConvert.ToString(obj.PropertyBag[iPropBag].Value);
                     }
 
                     if (obj.Type == "LMSimpleMenu.DLL")
                     {
                         obj.Children.Sort(delegate (Objet Child1, Objet Child2)
                         {
-                            return Child1.PropertyBag.FindValue("OrderPosition").CompareTo(Child2.PropertyBag.FindValue("OrderPosition"));
+                            return String.Compare(Child1.PropertyBag.FindValue("OrderPosition"), Child2.PropertyBag.FindValue("OrderPosition"), CultureInfo.InvariantCulture, CompareOptions.NumericOrdering);
                         });
                         for (int iChild = 0; iChild < obj.Children.Count; iChild++)
                         {
                             for (int iProp = 0; iProp < obj.Children[iChild].PropertyBag.Count; iProp++)
                             {
                                 splitedInnerPage[splitedInnerPage.Length - 1] += ",";
-                                splitedInnerPage[splitedInnerPage.Length - 1] += "\"Element" + iChild.ToString() + obj.Children[iChild].PropertyBag[iProp].Name + "\":\"" + obj.Children[iChild].PropertyBag[iProp].Value.Replace("\\", "\\\\") + "\"";
+                                splitedInnerPage[splitedInnerPage.Length - 1] += "\"Element" + iChild.ToString() + obj.Children[iChild].PropertyBag[iProp].Name + "\":" + JsonConvert.ToString(obj.Children[iChild].PropertyBag[iProp].Value);
                             }
                         }
 
@@ -409,7 +413,7 @@ namespace LMObjectsFactory
             }
             else
             {
-                childsObj = obj.Children.OrderBy(t => t.PropertyBag.FindValue("OrderPosition")).ToList();
+                childsObj = obj.Children.OrderBy(t => t.PropertyBag.FindValue("OrderPosition"), StringComparer.Create(CultureInfo.InvariantCulture, CompareOptions.NumericOrdering)).ToList();
             }
 
             if (obj.Type == "LMSimpleMenu.DLL")

@@ -49,6 +49,22 @@ namespace LMObjectsFactory.Tests
         }
 
         [Fact]
+        public void Convert_ProjectFileInCurrentFolder()
+        {
+            string currentDirPath = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(m_siteDirPath);
+            try
+            {
+                Assert.True(new JsonToPagConverter("site.lwc").convertJsonToPag());
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(currentDirPath);
+            }
+            Assert.True(File.Exists(Path.Combine(m_siteDirPath, "index.pag")));
+        }
+
+        [Fact]
         public void Page_LinesTakenFromProperties()
         {
             Assert.Contains("LMPAGE.DLL\nindex\n7\nPAGE {\nTT:Welcome\n0 0 1024 768 \n0\n1\nARGB:7FFF8000\nARGB:FF0000FF\n2\n.\\images\\bg.jpg\n}\n", ConvertPage());
@@ -63,7 +79,10 @@ namespace LMObjectsFactory.Tests
         [Fact]
         public void CustomCode_ColorCodesTakenFromPalette()
         {
-            Assert.Contains("LMOWEB.DLL\ncode1\n0\nOBJWEB {\n20 120 400 30\nPropertyBag{\n{\"OrderPosition\":\"2\",\"IsCustomCode\":\"true\",\"TextText\":\"<hr style='color:rgb(10,20,30)'>\"}\n}\n}\n", ConvertPage());
+            string jsonPath = Path.Combine(m_siteDirPath, "site.json");
+            File.WriteAllText(jsonPath, File.ReadAllText(jsonPath).Replace("__B__)", "__B__)__WC__COLOR__TextColor1__R__"));
+
+            Assert.Contains("LMOWEB.DLL\ncode1\n0\nOBJWEB {\n20 120 400 30\nPropertyBag{\n{\"OrderPosition\":\"2\",\"IsCustomCode\":\"true\",\"TextText\":\"<hr style=\\\"color:rgb(10,20,30)\\\">\\n<br>\"}\n}\n}\n", ConvertPage());
         }
 
         [Fact]
@@ -76,8 +95,8 @@ namespace LMObjectsFactory.Tests
         public void Menu_ElementsFlattenedInOrderPosition()
         {
             Assert.Contains("LMSimpleMenu.DLL\nmainMenu\n0\nMENU {\n20 160 600 40\nPropertyBag{\n{\"OrderPosition\":\"4\",\"MenuInstanceName\":\"mainMenu\",\"Orientation\":\"horizontal\","
-                            + "\"Element0OrderPosition\":\"1\",\"Element0Text\":\"Home\",\"Element0Link\":\"index.pag\","
-                            + "\"Element1OrderPosition\":\"2\",\"Element1Text\":\"Contact\",\"Element1Link\":\"contact.pag\"}\n}\n}\n", ConvertPage());
+                            + "\"Element0OrderPosition\":\"2\",\"Element0Text\":\"Home\",\"Element0Link\":\"index.pag\","
+                            + "\"Element1OrderPosition\":\"10\",\"Element1Text\":\"Contact \\\"us\\\"\",\"Element1Link\":\"contact.pag\"}\n}\n}\n", ConvertPage());
         }
 
         [Fact]
@@ -92,7 +111,7 @@ namespace LMObjectsFactory.Tests
         [Fact]
         public void Panel_BodyBackgroundRemoved()
         {
-            Assert.Contains("PANEL {\n20 400 600 200\nPropertyBag{\n{\"OrderPosition\":\"7\"}\n}\n}\n", ConvertPage());
+            Assert.Contains("PANEL {\n20 400 600 200\nPropertyBag{\n{\"OrderPosition\":\"10\"}\n}\n}\n", ConvertPage());
         }
 
         [Fact]
