@@ -94,13 +94,12 @@ namespace LMObjectsFactory
 
         private string getBgColor(string bgColor)
         {
-            var result = Regex.Replace(bgColor, @"rgba[(]([0-9]+)\W+([0-9]+)\W+([0-9]+)\W+(.+)[)]", m => "ARGB:" +
+            return Regex.Replace(bgColor, @"rgba[(]([0-9]+)\W+([0-9]+)\W+([0-9]+)\W+(.+)[)]", m => "ARGB:" +
                             ((int)(double.Parse(m.Groups[4].ToString(), CultureInfo.InvariantCulture) * 255)).ToString("X2") +
                             int.Parse(m.Groups[1].ToString()).ToString("X2") +
                             int.Parse(m.Groups[2].ToString()).ToString("X2") +
                             int.Parse(m.Groups[3].ToString()).ToString("X2")
            );
-            return result;
         }
 
         private string getPageInnerPag(ref Objet page)
@@ -187,8 +186,7 @@ namespace LMObjectsFactory
 					outString += "HTML [" + Environment.NewLine;
                     string text = obj.PropertyBag.FindValue("TextText");
 					text = text.Replace("\n\n", Environment.NewLine + Environment.NewLine);
-					var splitText = text.SplitOnLength(2000).ToArray();
-                    text = string.Join(Environment.NewLine, splitText);
+                    text = string.Join(Environment.NewLine, text.SplitOnLength(2000));
                     outString += text + Environment.NewLine;
 					outString += "] HTML" + Environment.NewLine;
                     //userdata
@@ -216,11 +214,10 @@ namespace LMObjectsFactory
 
         private string replaceColor(Match m, List<PaletteColor> palettesColors)
         {
-            string color;
             string[] wordsInMatch = Regex.Split(m.ToString(), "__");
             if (wordsInMatch.Contains("COLOR"))
             {
-                color = "";
+                string color = "";
                 PaletteColor curColor = null;
                 switch (wordsInMatch[3])
                 {
@@ -250,8 +247,6 @@ namespace LMObjectsFactory
 
         private string getInnerPagWithNbChildren(ref Objet obj, ref Projet projet)
         {
-            string[] splitObj = { "\r\n", "\n" };
-            String[] splitedInnerPage;
             if (obj.Type == "LMSimpleMenu.DLL")
             {
                 string curMenuInstanceName = obj.PropertyBag.FindValue("MenuInstanceName");
@@ -266,7 +261,7 @@ namespace LMObjectsFactory
                     obj.PropertyBag.AddRange(curMenu.PropertyBag);
                 }
             }
-            splitedInnerPage = obj.InnerPag.Split(splitObj, StringSplitOptions.None);
+            string[] splitedInnerPage = obj.InnerPag.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
             splitedInnerPage[2] = obj.Children.Count().ToString();
             if (splitedInnerPage[splitedInnerPage.Length - 1] == "}" && obj.Type != "LMPAGE.DLL")
             {
@@ -365,7 +360,6 @@ namespace LMObjectsFactory
 
         private string getCompleteObjInnerPag(ref Objet obj, ref Projet projet)
         {
-            string completeInnerPag = "";
             obj.InnerPag = getInnerPagWithNbChildren(ref obj, ref projet);
 
             if (obj.Type == "LMPAGE.DLL")
@@ -404,9 +398,9 @@ namespace LMObjectsFactory
                 }
             }
 
-            completeInnerPag = obj.InnerPag + Environment.NewLine + "-------------------------------------------------------------------------" + Environment.NewLine;
+            string completeInnerPag = obj.InnerPag + Environment.NewLine + "-------------------------------------------------------------------------" + Environment.NewLine;
 
-            List<Objet> childsObj = new List<Objet>();
+            List<Objet> childsObj;
             if (obj.OrderPosition != null)
             {
                 childsObj = obj.Children.OrderBy(t => t.OrderPosition).ToList();
