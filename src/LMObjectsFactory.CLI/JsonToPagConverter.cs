@@ -30,6 +30,8 @@ namespace LMObjectsFactory
     {
         public string m_projectFilePath { get; set; }
 
+        private static readonly StringComparer m_orderPositionComparer = StringComparer.Create(CultureInfo.InvariantCulture, CompareOptions.NumericOrdering);
+
         public JsonToPagConverter(string projectFilePath)
         {
             m_projectFilePath = projectFilePath;
@@ -329,7 +331,7 @@ namespace LMObjectsFactory
                     {
                         obj.Children.Sort(delegate (Objet Child1, Objet Child2)
                         {
-                            return String.Compare(Child1.PropertyBag.FindValue("OrderPosition"), Child2.PropertyBag.FindValue("OrderPosition"), CultureInfo.InvariantCulture, CompareOptions.NumericOrdering);
+                            return m_orderPositionComparer.Compare(Child1.PropertyBag.FindValue("OrderPosition"), Child2.PropertyBag.FindValue("OrderPosition"));
                         });
                         for (int iChild = 0; iChild < obj.Children.Count; iChild++)
                         {
@@ -407,7 +409,7 @@ namespace LMObjectsFactory
             }
             else
             {
-                childsObj = obj.Children.OrderBy(t => t.PropertyBag.FindValue("OrderPosition"), StringComparer.Create(CultureInfo.InvariantCulture, CompareOptions.NumericOrdering)).ToList();
+                childsObj = obj.Children.OrderBy(t => t.PropertyBag.FindValue("OrderPosition"), m_orderPositionComparer).ToList();
             }
 
             if (obj.Type == "LMSimpleMenu.DLL")
